@@ -1,0 +1,7 @@
+using System;
+
+using Object = System.Object;
+
+public class History<T>
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Leaderboard that can open the platform's own leaderboard screen.
+/// </summary>
+public interface IAkLeaderboard
+{
+    void showNativeLeaderBoard();    
+}
