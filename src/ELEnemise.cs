@@ -62,6 +62,7 @@ void Awake() {
   go = gameObject;
   
   AddListener<EventBullet>(onEventBullet);
+  AddListener<EventTyped>(onEventTyped);
   
   healt = GetComponent<Healt>();
   bm = GetComponent<BasicMobile>();
@@ -88,6 +89,12 @@ void onBasicMobileMoving(bool isMoving) {
     tr.rotation = BasicMobile.RotateTowards(direction);
   } else {
     wb.loopEnd();
+  }
+}
+
+void onEventTyped(EventTyped e) {
+  if (dieOnPlayerTouch && e.type == GameEventType.PlayerTouch) {
+    die(WeaponType.bulletgun);
   }
 }
 
@@ -168,7 +175,7 @@ void onDie() {
   SoundFxBox.Shared().playDie(p);
   
   ParticleDuration[] pds = GetComponentsInChildren<ParticleDuration>();
-  for (var i = 0, imax = pds.Length; i < imax; i++) {
+  for (int i = 0, imax = pds.Length; i < imax; i++) {
     // Flake particles are detached before disabling, so they no longer belong to this enemy when
     // it is pooled again.
     if (pds[i].eType == PartuceDurationType.flake) {
@@ -219,11 +226,11 @@ public void die(WeaponType wt) {
 
     MissionRoot.Shared().eachItem(delegate(MissionRoot.ItemBase obj) {
       if (obj.param.type == MissionItem.killEnemieOfType && obj.param.enemiseType == this.type) {
-        obj.inc();
+        ((MissionRoot.ItemIterator)obj).inc();
       }
 
       if (obj.param.type == MissionItem.killEnemieOfTypeWithWeapon && obj.param.enemiseType == this.type && obj.param.weaponType == wt) {
-        obj.inc();
+        ((MissionRoot.ItemIterator)obj).inc();
       }
     });
 

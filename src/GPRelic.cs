@@ -165,7 +165,7 @@ void Update() {
   // Reports whole seconds since level load to keep-alive missions every frame.
   MissionRoot.Shared().eachItem(delegate(MissionRoot.ItemBase obj) {
     if (obj.param.type == MissionItem.KeepAliveRelic) {
-      obj.value(Mathf.FloorToInt(Time.timeSinceLevelLoad));
+      ((MissionRoot.ItemIterator)obj).value(Mathf.FloorToInt(Time.timeSinceLevelLoad));
     }
   });
   

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum GesturePhase{
-	Began,
-	Moved,
-	Stationary,
-	Ended,
-	Canceled
-}
-
 public class GestureTouch{
 	public int fid;
 	public Vector2 pos;

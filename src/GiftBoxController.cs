@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 
-public enum AkRequestType {giftWrenche, askGiftWrenche, none}; 
-
 /// <summary>
 /// Entry point for the social gift box; requests are throttled both per session and per request
 /// type.

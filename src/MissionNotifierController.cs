@@ -53,7 +53,7 @@ public class MissionNotifierController : MonoBehaviour {
     for(int i = 0; i < countTime; i++) {
       // Takes the slot already used by this type, or else the first empty one; if all three hold
       // other types, the last percent stays 0.
-      if (showStates[i].type == item.param.type || showStates[i].type == MissionItem.none) {
+      if (showStates[i].type == item.param.type || showStates[i].type == MissionItem.None) {
         lastShowedPercent = showStates[i].percent;
         
         showStates[i].percent = item.completedPercent;

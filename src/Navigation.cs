@@ -15,7 +15,8 @@ public enum NavigationPage {
       scoreCounter,
       credit,
       pause,
-      code
+      code,
+      leveling
 }
 
 public class Navigation : MonoBehaviour {
@@ -36,7 +37,8 @@ public class Navigation : MonoBehaviour {
       "scoreCounter",
       "credit",
       "pause",
-      "code"
+      "code",
+      "leveling"
   };
   
   public static GameObject Open(NavigationPage page) {

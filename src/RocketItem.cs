@@ -29,7 +29,7 @@ public class RocketItem : BulletItem
 
 	protected override void OnTriggerEnter(Collider other) 
 	{
-		if(eb.apply == EventBulletApply.legacy && other.gameObject.layer == (int)Layers.enemy)
+		if(eb.apply == EventBulletApply.enemise && other.gameObject.layer == (int)Layers.enemy)
 		{
 			int level = LevelProgression.Shared().getWeaponBoxByType(WeaponType.rocket).getLevel(false);
 
@@ -62,7 +62,7 @@ public class RocketItem : BulletItem
 				el.Raise(eb);
 			}
 			explosion();
-		} else if(eb.apply == EventBulletApply.legacy && other.gameObject.layer != (int)Layers.enemy) {
+		} else if(eb.apply == EventBulletApply.enemise && other.gameObject.layer != (int)Layers.enemy) {
 			explosion();
 		}
 	}

@@ -65,7 +65,7 @@ public class UIFacebookConnectFlow
         UIFullScreenMessage.Shared().setMessage(loc.Get("fbLoginRequest"));
         facebookConnect.connectWithPermissions((messageRead) =>
         {
-            if (messageRead == FacebookConnect.ConnectMessage.error)
+            if (messageRead == FacebookConnect.ConnectMessage.gloablError)
             {
                 UIFullScreenMessage.Shared().setMessageWithButton(loc.Get("fbGloablError"), ok);
                 FacebookConnect.changeConnectionState(false);

@@ -56,7 +56,7 @@ public class UIGiftBox : MonoBehaviour {
 
     void onPanelOpen(NavigationList.Item item)
     {
-        if(item.page == NavigationPage.helloPage)
+        if(item.page == NavigationPage.main)
         {
             panelActiveIfNeed();
         }
@@ -182,7 +182,7 @@ public class UIGiftBox : MonoBehaviour {
     /// </summary>
     void panelActiveIfNeed()
     {
-        if(((injectCounter > 0) && (NavigationList.Shared().currentItem.page == NavigationPage.helloPage)) || _force)
+        if(((injectCounter > 0) && (NavigationList.Shared().currentItem.page == NavigationPage.main)) || _force)
         {
             panelActive(true);
         }

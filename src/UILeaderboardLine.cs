@@ -1,4 +1,5 @@
 using UnityEngine;
+using Prime31;
 
 /// <summary>
 /// One leaderboard row: rank, name, score and a profile picture fetched by user id.

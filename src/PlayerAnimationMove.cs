@@ -1,0 +1,5 @@
+public enum PlayerAnimationMove
+{
+    idle,
+    run
+}

@@ -1,0 +1,5 @@
+public enum PopingStep
+{
+    interval,
+    burst
+}

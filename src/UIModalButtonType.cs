@@ -1,0 +1,5 @@
+public enum UIModalButtonType
+{
+    yes,
+    no
+}

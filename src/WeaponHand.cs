@@ -1,0 +1,6 @@
+public enum WeaponHand
+{
+    none,
+    one,
+    two
+}
