@@ -39,6 +39,21 @@ namespace Prime31
         internal static void purchaseSucceeded(GooglePurchase p) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(p); }
         internal static void consumeSucceeded(GooglePurchase p) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(p); }
         internal static void queryInventorySucceeded(List<GooglePurchase> p, List<GoogleSkuInfo> s) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(p, s); }
+
+        // Forgets the listeners of destroyed objects (a scene that is gone), so they hear no later test's store.
+        internal static void dropDestroyed()
+        {
+            purchaseFailedEvent = alive(purchaseFailedEvent);
+            consumePurchaseFailedEvent = alive(consumePurchaseFailedEvent);
+            purchaseSucceededEvent = alive(purchaseSucceededEvent);
+            consumePurchaseSucceededEvent = alive(consumePurchaseSucceededEvent);
+            queryInventorySucceededEvent = alive(queryInventorySucceededEvent);
+        }
+
+        static T alive<T>(T d) where T : Delegate
+        {
+            return d == null ? null : (T)Delegate.Combine(d.GetInvocationList().Where(x => !(x.Target is UnityEngine.Object o) || o).ToArray());
+        }
     }
 
     public static class GoogleIAB

@@ -19,11 +19,13 @@ namespace Prime31
         // This product is already owned (found by GoogleIAB.queryInventory, consumable by GoogleIAB.consumeProducts).
         public static void markOwned(string productId) { owned.Add(productId); }
 
+        // Forgets products and marks, and the store listeners of destroyed objects.
         public static void reset()
         {
             products.Clear();
             bought.Clear();
             owned.Clear();
+            GoogleIABManager.dropDestroyed();
         }
 
         internal static GooglePurchase purchase(string productId) { return new GooglePurchase { productId = productId, orderId = "order-" + ++orders }; }
