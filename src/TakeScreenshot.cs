@@ -36,8 +36,7 @@ public class TakeScreenshot : MonoBehaviour
 		// within one day.
 		Application.CaptureScreenshot ("/tmp/super.defender/sp" + DateTime.Now.TimeOfDay.TotalMilliseconds+".png", 2);
         this.changeAlpha(pannels, 1);
-        // The flag is set to true again here, not cleared.
-        this.dd.mIsDisabled = true;
+        this.dd.mIsDisabled = false;
 	}
 
     void changeAlpha(UIPanel[] panels, float alpha  ) {

@@ -40,8 +40,6 @@ public class UIInfoVIew : MonoBehaviour
 	
   void forceHide ()
   {
-    // Stopping by name only cancels coroutines started by name; hide is started with an
-    // IEnumerator, so a pending hide may still run.
     StopCoroutine ("hide");
     panel.SetActive (false);
   }
@@ -61,7 +59,7 @@ public class UIInfoVIew : MonoBehaviour
     panel.SetActive (true);
     // Total visible time is duration plus the slide-in time, e.g. 2 + 2 = 4 seconds before sliding
     // out.
-    StartCoroutine (hide (duration + UIInfoVIew.fxDuration));
+    StartCoroutine ("hide", duration + UIInfoVIew.fxDuration);
   }
 
   IEnumerator hide (float duration)

@@ -12,6 +12,10 @@ using UnityEngine;
 public abstract class GameTest : IDisposable
 {
     static readonly List<(FieldInfo field, object value, object[] items)> statics = SnapshotStatics();
+    // The game's own objects held in statics (e.g. StoredBoolean's cached value) get their fields back too.
+    static readonly List<(object holder, FieldInfo field, object value)> holders = statics
+        .Where(s => s.value != null && s.value.GetType().Assembly == typeof(Money).Assembly && s.value.GetType().IsClass && !(s.value is UnityEngine.Object) && !(s.value is Delegate))
+        .SelectMany(s => s.value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(f => (s.value, f, f.GetValue(s.value)))).ToList();
 
     protected GameTest()
     {
@@ -27,6 +31,7 @@ public abstract class GameTest : IDisposable
                 else { list.Clear(); foreach (var item in items) list.Add(item); }
             }
         }
+        foreach (var (holder, field, value) in holders) field.SetValue(holder, value);
     }
 
     public virtual void Dispose()
