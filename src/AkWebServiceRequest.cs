@@ -200,7 +200,7 @@ public class AkWebServiceRequest : P31RestKit
             string tokenFB = SimplerAES.fasteCrypte(FacebookCombo.getAccessToken());
 
             shared().request("leaderboard/me/", HTTPVerb.POST, new Dictionary<string, object>() { {"t", tokenFB} }, delegate(string strMessage, object objResult) {
-                if (objResult != null) {
+                if (objResult != null && isTokenValide(objResult)) {
                     AkUser akScore = dicoToAkScore(objResult as Dictionary<string, object>);
 
                     if (akScore != null) {
@@ -211,7 +211,7 @@ public class AkWebServiceRequest : P31RestKit
 
                     completionHandler(akScore);
 
-                } else if (!isTokenValide(strMessage)) {
+                } else if (!isTokenValide(objResult)) {
                     FacebookConnect.invalidateSession();
                 } else {
                     string x = KeyValueStorage.shared().getString(getMyScoreCacheKey, String.Empty);

@@ -77,7 +77,9 @@ namespace Prime31
         protected virtual IEnumerator send(string path, HTTPVerb httpVerb, Dictionary<string, object> parameters, Action<string, object> onComplete)
         {
             Task<Tuple<string, object>> task = sendAsync(path, httpVerb, parameters);
-            // Each frame waits up to 20 ms (about one real frame) for the answer, as the stand-in engine's frames run faster than real time.
+            // As with Unity's WWW the answer never comes in the frame that sent the request; then each frame waits up to
+            // 20 ms (about one real frame) for it, as the stand-in engine's frames run faster than real time.
+            yield return null;
             while (!task.Wait(20)) {
                 yield return null;
             }

@@ -22,6 +22,7 @@ public class ScoreServer
     readonly Dictionary<string, int[]> coupons = new Dictionary<string, int[]> {
         { "WELCOME", new[] { 500, 0 } }, { "WRENCHES", new[] { 0, 5 } }, { "BONUS", new[] { 1000, 3 } }
     };
+    readonly HashSet<string> expired = new HashSet<string>();
     HttpListener listener;
 
     public int Port { get; private set; }
@@ -68,6 +69,12 @@ public class ScoreServer
     public void AddCoupon(string code, int coins, int wrenches)
     {
         lock (players) coupons[code] = new[] { coins, wrenches };
+    }
+
+    // The player key stops being valid (an expired Facebook token): its calls answer errorId 9.
+    public void ExpireToken(string t)
+    {
+        lock (players) expired.Add(t);
     }
 
     static HttpListener listen(params string[] prefixes)
@@ -152,7 +159,7 @@ public class ScoreServer
                 return json(new Dictionary<string, object> { { "coins", reward[0] }, { "wrenches", reward[1] } });
             }
             if (path != "leaderboard" && path != "leaderboard/me" && path != "leaderboard/new-score") return null;
-            if (string.IsNullOrEmpty(t)) return error(9);
+            if (string.IsNullOrEmpty(t) || expired.Contains(t)) return error(9);
             Player me = player(t);
             if (path == "leaderboard") {
                 return json(new Dictionary<string, object> { { "data", players.Values.OrderByDescending(p => p.score).Select(toJson).ToList() } });
