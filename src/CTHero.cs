@@ -74,6 +74,8 @@ public static CTHero Shared() {
 /// no active buff starts the coroutine. For example, 5 s, then 5 s more at t=2, runs until t=10.
 /// </summary>
 public void addSpeedBuff(CFWeaponBox conf) {
+  // The speed before the first pickup (the upgraded base speed, HeroSpeedTweek) is the one restored.
+  if (bmBuff <= 0) bmDefaultSpeed = bm.speed;
   bm.speed = conf.getSpeed(false);
   
   if (bmBuff <= 0) {

@@ -194,7 +194,7 @@ public class LevelProgression : MonoBehaviour
 	public void setBoxPointsMultiplier(CFWeaponBox conf){
 		// A running multiplier is extended by adding to its remaining time instead of starting a
 		// second coroutine.
-		if (duration == 0f) {
+		if (!isMultiplier) {
 			StartCoroutine (applyPointMultiplier (conf.getDuration ()));
 		}else{
 			duration+=conf.getDuration ();

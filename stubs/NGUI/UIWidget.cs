@@ -4,7 +4,7 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
-    protected Vector2 mSize = new Vector2(1f, 1f);
+    [SerializeField] protected Vector2 mSize = new Vector2(1f, 1f);
     Transform mTrans;
 
     public float alpha { get { return color.a; } set { color.a = value; } }
@@ -28,7 +28,7 @@ public class UISprite : UIWidget
 
     public string spriteName;
     public Type type = Type.Simple;
-    float mFill = 1f;
+    [SerializeField] float mFill = 1f;
 
     public float fillAmount { get { return mFill; } set { mFill = value < 0f ? 0f : (value > 1f ? 1f : value); } }
 }

@@ -1,0 +1,370 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayInputTests : PlayScene
+{
+    [Fact]
+    public void P1_ADragOnTheStickGivesItsDirectionAndFullForceAndReleaseGivesZero()
+    {
+        VPadSticky pad = Pad("pad", 0f);
+        Vector3 dir = Vector3.one;
+        float force = -1;
+        pad.mHandlerStick += (d, f) => { dir = d; force = f; };
+        Engine.Frame();
+
+        Hold(200, 300, 260, 220);
+        Assert.Equal(new Vector3(60, 0, -80), dir);
+        Assert.Equal(1f, force);
+
+        Release(260, 220);
+        Assert.Equal(Vector3.zero, dir);
+        Assert.Equal(0f, force);
+    }
+
+    [Fact]
+    public void P2_TheMoveStickRunsTheHeroTowardItsDirectionAndTurnsItThere()
+    {
+        World();
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+
+        Hold(200, 300, 300, 300);
+        Engine.Run(1);
+
+        Vector3 p = hero.tr.position;
+        Assert.True(p.x > 1, "moved " + p);
+        Assert.InRange(p.z, -0.1f, 0.1f);
+        Assert.InRange(hero.tr.rotation.eulerAngles.y, 89.9f, 90.1f);
+        Assert.Equal("run", hero.GetComponent<Animation>().playing);
+    }
+
+    [Fact]
+    public void P3_TheHeroFiresWhileTheFireStickIsHeldAlongItsAimLineAndStopsOnRelease()
+    {
+        World();
+        Box(WeaponType.gun, damage: 5, interval: 5);
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        Healt target = Enemy(new Vector3(0, 1.1f, 10), 100).GetComponent<Healt>();
+
+        Hold(700, 300, 700, 400);
+        Engine.Run(1);
+        Assert.InRange(target.life, 94, 97);
+        Assert.InRange(hero.GetComponent<LineRenderer>().GetPosition(1).z, 9.4f, 9.6f);
+
+        Release(700, 400);
+        Engine.Run(0.5f);
+        float life = target.life;
+        Engine.Run(1);
+        Assert.Equal(life, target.life);
+    }
+
+    [Fact]
+    public void AStickIgnoresTouchesBegunOutsideItAndWhilePausedAndAButtonPadReportsPressAndRelease()
+    {
+        VPadSticky pad = Pad("pad", 0);
+        int moves = 0;
+        bool pressed = false;
+        pad.mHandlerStick += (d, f) => { if (f > 0) moves++; };
+        pad.mHandlerButton += p => pressed = p;
+        Engine.Frame();
+        Hold(700, 300, 200, 300);
+        Release(200, 300);
+        Time.timeScale = 0;
+        Hold(200, 300, 260, 300);
+        Time.timeScale = 1;
+        Release(260, 300);
+        Assert.Equal(0, moves);
+
+        pad.setPadType(VPadType.button);
+        Touch(TouchPhase.Began, 100, 100);
+        Assert.True(pressed);
+        Release(100, 100);
+        Assert.False(pressed);
+    }
+}
+
+public class PlayWeaponTests : PlayScene
+{
+    [Fact]
+    public void P4_AGunShotHitsTheEnemyAfterTheBulletsTravelTime()
+    {
+        World();
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        Healt target = Enemy(new Vector3(0, 1.1f, 21.5f)).GetComponent<Healt>();
+
+        WeaponGroup.Shared().launch(hero.tr.position, Vector3.forward);
+        WeaponGroup.Shared().loopEnd();
+        Engine.Run(0.45f);
+        Assert.Equal(10, target.life);
+        Engine.Run(0.1f);
+        Assert.Equal(9, target.life);
+    }
+
+    [Fact]
+    public void AShotBeyondTheSharedBulletBudgetHitsAtOnceWithoutAParticle()
+    {
+        World();
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        Healt target = Enemy(new Vector3(0, 1.1f, 21.5f)).GetComponent<Healt>();
+        BulletParticle.currentCap = -1;
+        WeaponGroup.Shared().launch(hero.tr.position, Vector3.forward);
+        Assert.Equal(9, target.life);
+        Assert.Equal(0, BulletParticle.defaultPs.particleCount);
+    }
+
+    [Fact]
+    public void BonusesTakenWhileTheyRunExtendThemInsteadOfRestarting()
+    {
+        World();
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        CFWeaponBox conf = Box(WeaponType.speed, speed: 30, interval: 2);
+        for (int i = 0; i < 2; i++)
+        {
+            hero.addSpeedBuff(conf);
+            hero.applyStar(conf);
+            progression.setBoxPointsMultiplier(conf);
+            Engine.Run(1);
+        }
+        Engine.Run(1.9f);
+        Assert.Equal(new object[] { 30f, true, true }, new object[] { hero.GetComponent<BasicMobile>().speed, hero.getIsStar(), progression.isMultiplier });
+        Engine.Run(0.2f);
+        Assert.Equal(new object[] { 10f, false, false }, new object[] { hero.GetComponent<BasicMobile>().speed, hero.getIsStar(), progression.isMultiplier });
+    }
+
+    [Fact]
+    public void HealtLosesLifeDownToItsImmortalFloorAndALethalHitRefillsItAndReportsTheDeathAtEndOfFrame()
+    {
+        Healt h = Add<Healt>("life");
+        h.life = 10;
+        On(h);
+        int deaths = 0;
+        string change = "";
+        h.onDie += () => deaths++;
+        h.onHealtChange += (max, life, dead, removing) => change = max + " " + life + " " + dead + " " + removing;
+        Assert.False(h.rmLife(4));
+        Assert.Equal("10 6 False True", change);
+        h.addLife(9);
+        Assert.True(h.isFull());
+        Assert.True(h.rmLife(12));
+        Assert.Equal("10 -2 True True", change);
+        Assert.Equal(10, h.life);
+        Assert.Equal(0, deaths);
+        Engine.Frame();
+        Assert.Equal(1, deaths);
+        h.imortal = 3;
+        Assert.False(h.rmLife(50));
+        Assert.Equal(3, h.life);
+    }
+
+    [Fact]
+    public void HelperLoopsARangeShufflesASequenceAndInsertsOrRemovesAtAPosition()
+    {
+        bool looped;
+        Assert.Equal(3, Helper.rangLooping(0, 3, 1, 2, out looped));
+        Assert.False(looped);
+        Assert.Equal(0, Helper.rangLooping(0, 3, 1, 3, out looped));
+        Assert.False(looped);
+        Assert.Equal(1, Helper.rangLooping(0, 3, 1, 0, out looped));
+        Assert.True(looped);
+        Assert.Equal(0, Helper.rangLooping(0, 3, 0, 3, out looped));
+        Assert.True(looped);
+        Assert.Equal(new[] { 2, 3, 4, 5, 6 }, Helper.shuffleSeq(2, 7).OrderBy(i => i));
+        Assert.Empty(Helper.shuffleSeq(4, 4));
+        Assert.Equal(new[] { "a", "x", "b" }, Helper.addAtPos(new[] { "a", "b" }, 1, "x"));
+        Assert.Equal(new[] { "x" }, Helper.addAtPos(null, 0, "x"));
+        Assert.Equal(new[] { "a", "c" }, Helper.removeAtPos(new[] { "a", "b", "c" }, 1));
+    }
+}
+
+public class PlayWeaponBoxTests : PlayScene
+{
+    [Fact]
+    public void P5_ShotgunPelletsFlyAndEachHitsTheEnemyByTrigger()
+    {
+        World();
+        Box(WeaponType.shotgun, damage: 2, speed: 20);
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        Healt target = Enemy(new Vector3(0, 1.1f, 6), 100).GetComponent<Healt>();
+        WeaponGroup group = WeaponGroup.Shared();
+        group.switchWeapon(typeof(WeaponShotgun), null, WeaponType.shotgun);
+
+        group.launch(hero.tr.position, Vector3.forward);
+        group.loopEnd();
+        Engine.Run(0.1f);
+        Assert.Equal(3, Object.FindObjectsOfType<ShotgunBulletItem>().Count(b => b.tr.position.z > 2));
+        Assert.Equal(100, target.life);
+        Engine.Run(0.3f);
+        Assert.Empty(Object.FindObjectsOfType<ShotgunBulletItem>());
+        Assert.Equal(94, target.life);
+    }
+
+    [Fact]
+    public void P6_ARocketDamagesEveryEnemyInItsBlastRadiusAndNoneOutside()
+    {
+        World();
+        Box(WeaponType.rocket, damage: 3, speed: 20);
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        Healt hit = Enemy(new Vector3(0, 1.1f, 10)).GetComponent<Healt>();
+        Healt near = Enemy(new Vector3(2.5f, 1.1f, 10)).GetComponent<Healt>();
+        Healt far = Enemy(new Vector3(-5, 1.1f, 10)).GetComponent<Healt>();
+        WeaponGroup group = WeaponGroup.Shared();
+        group.switchWeapon(typeof(WeaponRocket), null, WeaponType.rocket);
+
+        group.launch(hero.tr.position, Vector3.forward);
+        group.loopEnd();
+        Engine.Run(1);
+        Assert.Equal(new float[] { 7, 7, 10 }, new[] { hit.life, near.life, far.life });
+        Assert.Empty(Object.FindObjectsOfType<RocketItem>());
+    }
+
+    [Fact]
+    public void P7_ADroppedMineSlowsAnEnemyEnteringItAndHidesAfterItsTime()
+    {
+        World();
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        ELEnemise enemy = Enemy(new Vector3(0, 1.1f, 30));
+        WeaponGroup group = WeaponGroup.Shared();
+        group.switchWeapon(typeof(WeaponMine), null, WeaponType.mine);
+
+        group.launch(hero.tr.position, Vector3.forward);
+        group.loopEnd();
+        Engine.Run(0.3f);
+        MineItem mine = Object.FindObjectOfType(typeof(MineItem)) as MineItem;
+        Assert.Equal(1f, enemy.GetComponent<BasicMobile>().speedMultiplier);
+
+        enemy.transform.position = mine.tr.position + new Vector3(0, 0, 2);
+        Engine.Run(0.1f);
+        Assert.Equal(0.2f, enemy.GetComponent<BasicMobile>().speedMultiplier);
+        Engine.Run(4.8f);
+        Assert.True(mine.gameObject.activeSelf);
+        Engine.Run(0.2f);
+        Assert.False(mine.gameObject.activeSelf);
+    }
+}
+
+public class PlayWeaponBonusTests : PlayScene
+{
+    [Fact]
+    public void P8_TheLaserHitsWhileHeldAndTheAmmoBarShowsItsBuffer()
+    {
+        World();
+        Box(WeaponType.laser, amount: 5, damage: 4, interval: 2);
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        Healt target = Enemy(new Vector3(0, 1.1f, 10)).GetComponent<Healt>();
+        AmmunitionLeft ammo = Add<AmmunitionLeft>("ammo");
+        ammo.slider = Add<AkUIProgressStreach>("bar");
+        On(ammo);
+        WeaponBox box = BoxAt(WeaponType.laser, hero.tr.position);
+        Engine.Run(0.1f);
+        Assert.Same(hero.laser, WeaponGroup.Shared().getWeapon());
+
+        Hold(700, 300, 700, 400);
+        Engine.Run(0.2f);
+        Assert.InRange(ammo.slider.value, 0.88f, 0.93f);
+        Assert.Equal(10, target.life);
+        Engine.Run(0.3f);
+        Assert.Equal(8, target.life);
+        Assert.Equal(4, box.amount);
+
+        Release(700, 400);
+        Engine.Run(1);
+        Assert.Equal(8, target.life);
+        Assert.Equal(0.8f, ammo.slider.value, 3);
+    }
+
+    [Fact]
+    public void P9_AWeaponBoxArmsTheHeroWithItsAmmoAndTheGunReturnsWhenItIsEmptyOrDropped()
+    {
+        World();
+        Box(WeaponType.shotgun, amount: 2, interval: 5);
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        WeaponGroup group = WeaponGroup.Shared();
+        WeaponBox shotgun = BoxAt(WeaponType.shotgun, hero.tr.position);
+        Engine.Run(0.1f);
+        Assert.Same(hero.shotgun, group.getWeapon());
+        Assert.Same(shotgun, group.getWeaponBox());
+        Assert.True(drop.activeSelf);
+
+        group.launch(hero.tr.position, Vector3.forward);
+        Engine.Run(0.5f);
+        Assert.Same(hero.gun, group.getWeapon());
+        Assert.Null(group.getWeaponBox());
+        Assert.False(shotgun.gameObject.activeSelf);
+
+        WeaponBox rocket = BoxAt(WeaponType.rocket, hero.tr.position);
+        Engine.Run(0.1f);
+        Assert.Same(hero.rocket, group.getWeapon());
+        drop.SendMessage("OnClick");
+        Assert.Same(hero.gun, group.getWeapon());
+        Assert.False(drop.activeSelf);
+        Assert.Equal(3.1f, rocket.tr.position.y, 3);
+    }
+
+    [Fact]
+    public void P10_BonusesSpeedUpTheHeroHealTheRelicAndDoubleThePoints()
+    {
+        World();
+        Box(WeaponType.speed, speed: 120, interval: 2);
+        Box(WeaponType.relicMaxLife, speed: 100);
+        Box(WeaponType.relicAddLife, speed: 0.25f);
+        Box(WeaponType.pointMultiplier, interval: 3);
+        PlayerLevel.setWeapon(WeaponType.speed, 2);
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        BasicMobile bm = hero.GetComponent<BasicMobile>();
+        hero.gameObject.AddComponent<HeroSpeedTweek>();
+        GPRelic relic = Relic(new Vector3(20, 1.1f, 0));
+        Engine.Frame();
+        Assert.Equal(75, bm.speed);
+
+        BoxAt(WeaponType.speed, hero.tr.position);
+        Engine.Run(0.1f);
+        Assert.Equal(120, bm.speed);
+        Assert.True(hero.speedTrail.activeSelf);
+        Engine.Run(2);
+        Assert.Equal(75, bm.speed);
+
+        relic.getHealt().rmLife(60);
+        BoxAt(WeaponType.relicAddLife, hero.tr.position);
+        Engine.Run(0.1f);
+        Assert.Equal(65, relic.getHealt().life);
+
+        BoxAt(WeaponType.pointMultiplier, hero.tr.position);
+        Engine.Run(0.1f);
+        Assert.Equal(2, progression.incrementPointsValue());
+        Engine.Run(3);
+        Assert.Equal(1, progression.incrementPointsValue());
+
+        speedTrigger pad = Add<speedTrigger>("speed pad");
+        pad.collider = pad.gameObject.AddComponent<SphereCollider>();
+        pad.collider.isTrigger = true;
+        pad.renderFx = pad.gameObject.AddComponent<MeshRenderer>();
+        pad.transform.position = hero.tr.position;
+        On(pad);
+        Engine.Run(0.1f);
+        Assert.Equal(120, bm.speed);
+        Assert.False(pad.collider.enabled);
+    }
+
+    [Fact]
+    public void P11_AnEnemyThatDiesOnTouchDiesWhenTheStarHeroTouchesItAndOnlyThen()
+    {
+        World();
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        ELEnemise first = Enemy(new Vector3(0, 1.1f, 10));
+        ELEnemise second = Enemy(new Vector3(10, 1.1f, 0));
+        first.dieOnPlayerTouch = second.dieOnPlayerTouch = true;
+
+        hero.applyStar(Box(WeaponType.speed, interval: 2));
+        Assert.True(hero.getIsStar());
+        Assert.True(hero.startParticle.activeSelf);
+        hero.tr.position = first.transform.position;
+        Engine.Run(1);
+        Assert.False(first.gameObject.activeSelf);
+
+        Engine.Run(1.1f);
+        Assert.False(hero.getIsStar());
+        hero.tr.position = second.transform.position;
+        Engine.Run(1);
+        Assert.True(second.gameObject.activeSelf);
+    }
+}
