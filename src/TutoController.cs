@@ -350,12 +350,13 @@ public class TutoController : MonoBehaviour
         {
             var tr = t.option as Transform;
 
-            // Uses the last weapon with level above -1 in PlayerLevel's order, rifle if none.
+            // Uses the last unlocked weapon in PlayerLevel's order that has a box in the bonus list
+            // (bulletgun always reads level 0 but has none), rifle if none.
             WeaponType wtSave = WeaponType.rifle;
 
             PlayerLevel.eachWeapon((wt, level) =>
             {
-                if (level > -1)
+                if (level > -1 && BonusBoxSpawn.share().find(wt) != null)
                     wtSave = wt;
             });
 

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MenuProgressTests : GameTest
+public class MenuProgressTests : PlayScene
 {
     static T On<T>(string n, GameObject p = null) where T : Component { var c = Add<T>(n, p); c.gameObject.SetActive(true); return c; }
     static GameObject Go(string n, GameObject p = null, bool active = true) { var g = new GameObject(n); g.transform.parent = p?.transform; g.SetActive(active); return g; }
@@ -229,15 +229,44 @@ public class MenuProgressTests : GameTest
     [Fact]
     public void MenuProgressTheTutorialAdvancesOnStickInputAndTheRelicDefence()
     {
-        Pages();
+        World();
+        // A first run: nothing unlocked (World sets every level to 0); box prefabs for the bonus and weapon lists.
+        foreach (var b in progression.weaponBox) PlayerLevel.setWeapon(b.type, -1);
+        var types = new[] { WeaponType.rifle, WeaponType.gun };
+        var boxes = types.Select(t => { var g = BoxAt(t, Vector3.zero).gameObject; g.SetActive(false); return g; }).ToArray();
+        var nav = Pages();
+        On<EndGameHandler>("end");
         On<Gesture>("gesture");
         var spawner = Add<PopingSteps>("spawner");
-        (spawner.interval, spawner.burst) = (new PopingInterval(), new PopingBurst());
+        var be = new PopingBeginEnd { Begin = 1, end = 1 };
+        (spawner.interval, spawner.burst) = (new PopingInterval(), new PopingBurst { elements = be, groups = be, corner = be, groupsPause = be, pause = be, maxWaiting = be });
+        var root = spawner.gameObject.AddComponent<PopingRoot>();
+        (root.height, root.cicleLevel) = (1.1f, 1);
+        root.items = new[] { new PopingItemGroup { visibilityRang = new percentRang { end = 1 }, propbability = 1, items = new[] { new PopingItem { source = enemies, propbability = 1 } } } };
+        var ground = Add<SpwanSurface>("ground");
+        (ground.mesh, ground.popingSports) = (new Mesh(), new[] { 20, 20, 20 }.Select(z => Child(ground.gameObject, "spot", z).transform).ToArray());
+        ground.gameObject.SetActive(true);
         spawner.gameObject.SetActive(true);
         var bonus = Add<BonusBoxSpawn>("bonus");
         bonus.bonusList = On<GameObjectList>("bonusList").gameObject;
-        bonus.bonusList.GetComponent<GameObjectList>().items = new GameObject[0];
+        bonus.bonusList.GetComponent<GameObjectList>().items = boxes;
         bonus.gameObject.SetActive(true);
+        On<WeaponList>("weapons").source = bonus.bonusList;
+        var row = Add<ItemUI>("row");
+        var r = row.gameObject;
+        row.itemName = row.itemDescription = row.price = On<UILabel>("text", r);
+        (row.background, row.stretch, row.lockGo) = (r.AddComponent<UISprite>(), r.AddComponent<UIStretch>(), Go("lock", r));
+        (row.slider = r.AddComponent<ProgressChunck>()).elements = new UISlicedSprite[0];
+        var buy = Add<UpgradeItem>("buy", r);
+        (buy.item, row.upgradeButton) = (row, buy.gameObject);
+        var list = Add<LoadItemOnChilde>("shopList");
+        (list.source, list.type, list.grid) = (r, types, list.gameObject.AddComponent<UIGrid>());
+        list.gameObject.SetActive(true);
+        var spot = Add<TutoTriggerEvents>("catch");
+        (spot.type, spot.option) = (TutoTriggerEvents.Type.weaponCatch, Child(spot.gameObject, "spot", 4).transform);
+        spot.gameObject.AddComponent<SphereCollider>();
+        spot.transform.position = new Vector3(0, 1.1f, 4);
+        spot.gameObject.SetActive(true);
         var relic = Add<GPRelic>("relic");
         relic.gameObject.AddComponent<Healt>();
         (relic.fog = new GameObject("fog")).AddComponent<ParticleSystem>();
@@ -256,6 +285,7 @@ public class MenuProgressTests : GameTest
         var tuto = Tutorial();
         tuto.right = Pad(UIHandler.ID.RedStick, 0.5f);
         tuto.left = Pad(UIHandler.ID.BlueStick, 0);
+        tuto.arrowGameObject = Go("arrow", null, false);
         tuto.gameObject.SetActive(true);
         Engine.Frame();
         var v = tuto.view;
@@ -281,7 +311,35 @@ public class MenuProgressTests : GameTest
         Assert.False(light.render.activeSelf);
         Assert.True(shop.enabled && shop.gameObject.activeInHierarchy);
         Assert.False(tuto.right.gameObject.activeInHierarchy);
+
+        var hero = Hero(new Vector3(0, 1.1f, 0));
+        bonus.player = hero.transform;
+        shop.gameObject.AddComponent<Navigation>().page = NavigationPage.shop;
+        shop.gameObject.SendMessage("OnClick");
+        Engine.Frame();
+        Assert.Equal(Localization.instance.Get("tutoSelectWeapon"), v.message.text);
+        Assert.Equal(100, Money.Shared().getFortune());
+        var rows = list.GetComponentsInChildren<ItemUI>();
+        Assert.Equal((WeaponType.gun, "100"), (rows.Single().type, rows[0].price.text));
+        rows[0].upgradeButton.SendMessage("OnClick");
+        Assert.Equal((0, 0, NavigationPage.ingame, 2), (PlayerLevel.getWeapon(WeaponType.gun), Money.Shared().getFortune(), nav.currentItem.page, list.GetComponentsInChildren<ItemUI>().Length));
+        Assert.False(shop.gameObject.activeInHierarchy);
+        Engine.Run(0.6f);
+        Assert.Equal(Localization.instance.Get("tutoExploreShip"), v.message.text);
+        Assert.True(tuto.arrowGameObject.activeSelf);
+
+        Hold(200, 300, 200, 400);
+        Assert.True(Engine.RunUntil(() => WeaponGroup.Shared().haveWeapon(), 3));
+        Release(200, 400);
+        Assert.False(tuto.arrowGameObject.activeSelf);
         Assert.False(KeyValueStorage.shared().getBool("__needTuto"));
+        var d = Object.FindObjectsOfType<ELEnemise>()[0].transform.position - hero.transform.position;
+        Hold(700, 300, 700 + d.x * 5, 300 + d.z * 5);
+        Assert.True(Engine.RunUntil(() => KeyValueStorage.shared().getBool("__needTuto"), 3));
+        Engine.Run(7.1f);
+        Assert.Equal(Localization.instance.Get("tutoReady"), v.message.text);
+        Assert.True(tuto.right.gameObject.activeInHierarchy);
+        Assert.Equal(0, relic.healt.imortal);
         Assert.Empty(Engine.Exceptions);
     }
 
