@@ -162,6 +162,7 @@ public class PopingSteps : MonoBehaviour {
                     yield return new WaitForSeconds(scoutTime);
                     // After the first spawn the scout delay is used once and then cleared.
                     scoutTime = 0;
+                    scout = null;
                 }
 
                 i++;
