@@ -144,7 +144,7 @@ public class BonusBoxSpawn : MonoBehaviour
 			if( isFarEnought(pos))
 				return pos;
 			// Walks the spot indices 0 to 2 from a random start until it wraps back.
-			searchAt = Helper.rangLooping(0, 3, start, searchAt, out looped);
+			searchAt = Helper.rangLooping(0, 2, start, searchAt, out looped);
 		} while(!looped);
 
 		return Vector3.zero;
@@ -152,12 +152,14 @@ public class BonusBoxSpawn : MonoBehaviour
 
 	bool isFarEnought(Vector3 pos){
 		var playerPos = this.player.transform.position;
+		// The player check uses radiusSqrt * 2, so the player distance is radius * sqrt(2),
+		// about 8.5 for radius 6; it holds even when no box is shown.
+		if( (pos - playerPos).sqrMagnitude < radiusSqrt * 2)
+			return false;
 		for (int i = 0; i < loaded.Length; ++i) {
 			if(!loaded[i].activeSelf)
 				continue;
-			// The player check uses radiusSqrt * 2, so the player distance is radius * sqrt(2),
-			// about 8.5 for radius 6.
-			if( (pos - loadedTr[i].position).sqrMagnitude < radiusSqrt || (pos - playerPos).sqrMagnitude < radiusSqrt * 2)
+			if( (pos - loadedTr[i].position).sqrMagnitude < radiusSqrt)
 				return false;
 		}
 			

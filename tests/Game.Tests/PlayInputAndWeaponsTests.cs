@@ -20,6 +20,36 @@ public class PlayInputTests : PlayScene
         Release(260, 220);
         Assert.Equal(Vector3.zero, dir);
         Assert.Equal(0f, force);
+
+        // VPad: a raycast from the UI camera (1 unit a pixel) onto its back (100 wide at screen 700,200, knob 20) or the screen behind.
+        var screen = new GameObject("screen").AddComponent<BoxCollider>();
+        (screen.center, screen.size) = (new Vector3(0, 0, 10.01f), new Vector3(2000, 2000, 0));
+        var cam = new GameObject("ui camera").AddComponent<Camera>();
+        (cam.orthographic, cam.orthographicSize) = (true, 320);
+        VPad vpad = Add<VPad>("vpad", cam.gameObject);
+        Transform back = vpad.mPadBack = Child(vpad.gameObject, "back").transform;
+        (back.localPosition, back.localScale, back.gameObject.layer) = (new Vector3(220, -120, 10), new Vector3(100, 100, 1), Layer.vPadRight);
+        back.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0);
+        (vpad.mPadButton = Child(back.gameObject, "knob").transform).localScale = new Vector3(0.2f, 0.2f, 1);
+        vpad.mMask = 1 << Layer.vPadRight;
+        bool pressed = false;
+        vpad.mHandlerStick += (d, f) => { dir = d; force = f; };
+        vpad.mHandlerButton += p => pressed = p;
+        On(vpad);
+        Hold(640, 200, 720, 200);
+        Assert.Equal(Vector3.zero, dir);
+        Hold(700, 200, 730, 160);
+        Assert.Equal("(0.6, 0.0, -0.8) (250.0, -160.0, 10.0)", dir + " " + vpad.mPadButton.position);
+        Assert.Equal(2500 / 6400f, force, 4);
+        Touch(TouchPhase.Moved, 800, 200);
+        Assert.Equal("(1.0, 0.0, 0.0) (300.0, -120.0, 10.0) 1", dir + " " + vpad.mPadButton.position + " " + force);
+        Release(800, 200);
+        Assert.Equal(Vector3.zero, dir);
+        vpad.setPadType(VPadType.button);
+        Touch(TouchPhase.Began, 720, 220);
+        Assert.True(pressed);
+        Release(720, 220);
+        Assert.False(pressed);
     }
 
     [Fact]
@@ -277,9 +307,20 @@ public class PlayWeaponBonusTests : PlayScene
     {
         World();
         Box(WeaponType.shotgun, amount: 2, interval: 5);
+        PlayerLevel.setWeapon(WeaponType.laser, -1);
         CTHero hero = Hero(new Vector3(0, 1.1f, 0));
         WeaponGroup group = WeaponGroup.Shared();
-        WeaponBox shotgun = BoxAt(WeaponType.shotgun, hero.tr.position);
+        Vector3[] spots = { new Vector3(0, 0, 20), new Vector3(20, 0, 0), new Vector3(-20, 0, 0) };
+        Spawner(hero.tr, spots, WeaponType.laser, WeaponType.shotgun);
+        Engine.Run(1.4f);
+        Assert.Empty(Object.FindObjectsOfType<WeaponBox>());
+        Engine.Run(1.9f);
+        WeaponBox shotgun = Assert.Single(Object.FindObjectsOfType<WeaponBox>());
+        Vector3 at = shotgun.tr.position;
+        Assert.Equal((WeaponType.shotgun, 1.1f), (shotgun.type, at.y));
+        Assert.Contains(spots, s => Mathf.Abs(s.x - at.x) <= 5.5f && Mathf.Abs(s.z - at.z) <= 5.5f);
+
+        hero.tr.position = at;
         Engine.Run(0.1f);
         Assert.Same(hero.shotgun, group.getWeapon());
         Assert.Same(shotgun, group.getWeaponBox());
@@ -298,6 +339,23 @@ public class PlayWeaponBonusTests : PlayScene
         Assert.Same(hero.gun, group.getWeapon());
         Assert.False(drop.activeSelf);
         Assert.Equal(3.1f, rocket.tr.position.y, 3);
+        Engine.Run(0.6f);
+        Assert.True(shotgun.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ABonusBoxNeverAppearsWithinReachOfTheHero()
+    {
+        World();
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        Spawner(hero.tr, new Vector3[3], WeaponType.shotgun);
+        Engine.Run(3);
+        Assert.Empty(Object.FindObjectsOfType<WeaponBox>());
+        Assert.Same(hero.gun, WeaponGroup.Shared().getWeapon());
+
+        hero.tr.position = new Vector3(0, 1.1f, 20);
+        Engine.Run(1);
+        Assert.Single(Object.FindObjectsOfType<WeaponBox>());
     }
 
     [Fact]

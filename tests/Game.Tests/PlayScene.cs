@@ -244,6 +244,18 @@ public abstract class PlayScene : GameTest
         return On(box);
     }
 
+    // The bonus box spawner (1 s between tries) with a box of each type, on a ground whose spots lie at the given points.
+    protected static BonusBoxSpawn Spawner(Transform player, Vector3[] spots, params WeaponType[] types)
+    {
+        var ground = Add<SpwanSurface>("ground");
+        (ground.mesh, ground.popingSports) = (new Mesh(), Array.ConvertAll(spots, p => { var s = Child(ground.gameObject, "spot").transform; s.position = p; return s; }));
+        On(ground);
+        var spawn = Add<BonusBoxSpawn>("bonus boxes");
+        (spawn.player, spawn.wait, spawn.bonusList) = (player, 1, Add<GameObjectList>("bonus list").gameObject);
+        spawn.bonusList.GetComponent<GameObjectList>().items = Array.ConvertAll(types, t => { GameObject g = BoxAt(t, Vector3.zero).gameObject; g.SetActive(false); return g; });
+        return On(spawn);
+    }
+
     // One finger (screen pixels), one frame per call; Hold leaves the finger resting at its end.
     protected static void Touch(TouchPhase phase, float x, float y)
     {
