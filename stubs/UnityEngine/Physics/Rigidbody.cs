@@ -20,7 +20,6 @@ namespace UnityEngine
         public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
         public bool IsSleeping() { return sleeping; }
         public void Sleep() { v = accel = Vector3.zero; sleeping = true; }
-        public void WakeUp() { sleeping = false; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {

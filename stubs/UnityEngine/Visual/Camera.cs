@@ -43,19 +43,5 @@ namespace UnityEngine
             Vector3 d = f + r * (sx * tv * aspect) + u * (sy * tv);
             return new Ray(t.position + d * nearClipPlane, d);
         }
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Transform t = transform;
-            Vector3 v = Quaternion.Inverse(t.rotation) * (p - t.position);
-            float sx, sy;
-            if (orthographic) { sx = v.x / (orthographicSize * aspect); sy = v.y / orthographicSize; }
-            else
-            {
-                float tv = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-                sx = v.x / (v.z * tv * aspect); sy = v.y / (v.z * tv);
-            }
-            return new Vector3((sx + 1f) * 0.5f * Screen.width, (sy + 1f) * 0.5f * Screen.height, v.z);
-        }
     }
 }

@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public static class QualitySettings
     {
-        static int s_Level;
-        public static int GetQualityLevel() { return s_Level; }
-        public static void SetQualityLevel(int index) { s_Level = index; }
+        public static void SetQualityLevel(int index) { }
     }
 
     public static class Gizmos

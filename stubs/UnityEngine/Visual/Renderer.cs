@@ -33,7 +33,6 @@ namespace UnityEngine
     {
         Vector3[] m_Positions = new Vector3[0];
 
-        public int positionCount { get { return m_Positions.Length; } }
         public void SetVertexCount(int count) { m_Positions = new Vector3[count]; }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
