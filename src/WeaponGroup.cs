@@ -70,12 +70,12 @@ public class WeaponGroup : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The box is passed after the loop starts; checkAmount only spends ammo once a box is set.
+	/// The box is passed before the loop starts, so its first shot spends that box's ammo.
 	/// </summary>
 	public void launch (Vector3 origin, Vector3 dir)
 	{
-		currentWeapon.loopLaunch(origin, dir.normalized);
 		currentWeapon.setBox(this.weaponBox);
+		currentWeapon.loopLaunch(origin, dir.normalized);
 	}
 
 	public void loopEnd(){

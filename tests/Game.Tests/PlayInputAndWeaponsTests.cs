@@ -326,8 +326,14 @@ public class PlayWeaponBonusTests : PlayScene
         Assert.Same(shotgun, group.getWeaponBox());
         Assert.True(drop.activeSelf);
 
-        group.launch(hero.tr.position, Vector3.forward);
-        Engine.Run(0.5f);
+        // Each volley (stick held, then let go) spends one shot of the held box; out of ammo, the gun is back.
+        Hold(700, 300, 700, 400);
+        Release(700, 400);
+        Engine.Run(0.25f);
+        Assert.Equal((1, hero.shotgun), (shotgun.amount, group.getWeapon()));
+        Hold(700, 300, 700, 400);
+        Release(700, 400);
+        Engine.Run(0.2f);
         Assert.Same(hero.gun, group.getWeapon());
         Assert.Null(group.getWeaponBox());
         Assert.False(shotgun.gameObject.activeSelf);
