@@ -4,4 +4,10 @@ public class AkRequest
     public string requestId;
     public AkUser sender;
     public AkRequestType type;
+
+    // The request's kind: UIGiftBox shows one row per kind and sender.
+    public override string ToString()
+    {
+        return type.ToString();
+    }
 }

@@ -15,6 +15,8 @@ using System.Threading.Tasks;
 public class ScoreServer
 {
     public const string SigningSalt = "YOUR_SIGNING_SALT";
+    // The game's SimplerAES placeholder key: t is the Facebook access token encrypted with it.
+    const string TokenKey = "YOUR_SIMPLER_AES_KEY";
 
     class Player { public long uid; public string name; public int score; }
 
@@ -63,7 +65,7 @@ public class ScoreServer
     // -1 when the player is unknown.
     public int GetScore(string t)
     {
-        lock (players) return players.ContainsKey(t) ? players[t].score : -1;
+        lock (players) return players.ContainsKey(user(t)) ? players[user(t)].score : -1;
     }
 
     public void AddCoupon(string code, int coins, int wrenches)
@@ -124,13 +126,30 @@ public class ScoreServer
 
     static string error(int id) { return json(new Dictionary<string, object> { { "errorId", id } }); }
 
+    // The Facebook user behind t, as the service knows a player whatever the session: the stand-in's tokens read
+    // "token-<user id>-<session>". Any other key (a seeded player) is its own player.
+    static string user(string t)
+    {
+        try {
+            byte[] key = SHA256.HashData(Encoding.UTF8.GetBytes(TokenKey));
+            using (Aes aes = Aes.Create()) {
+                aes.Key = key;
+                string token = Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(t), SHA256.HashData(key).AsSpan(0, 16)));
+                if (token.StartsWith("token-") && token.LastIndexOf('-') > 5) return "user-" + token.Substring(6, token.LastIndexOf('-') - 6);
+            }
+        } catch (Exception) {
+        }
+        return t;
+    }
+
     Player player(string t)
     {
         Player p;
-        if (!players.TryGetValue(t, out p)) {
-            long hash = (long)(BitConverter.ToUInt64(SHA1.HashData(Encoding.UTF8.GetBytes(t)), 0) % 900000000000UL);
+        string u = user(t);
+        if (!players.TryGetValue(u, out p)) {
+            long hash = (long)(BitConverter.ToUInt64(SHA1.HashData(Encoding.UTF8.GetBytes(u)), 0) % 900000000000UL);
             p = new Player { uid = 100000000000 + hash, name = "Player " + (players.Count + 1) };
-            players[t] = p;
+            players[u] = p;
         }
         return p;
     }

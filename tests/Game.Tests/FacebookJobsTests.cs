@@ -246,14 +246,15 @@ public class FacebookGiftBoxTests : FacebookTest
     public void MainMenuBoxListsRequestsAndFriendsAndValidateGivesSendsAndDeletes()
     {
         FacebookGraph.addRequest(Ann, FacebookGraph.me.id, "giftWrenche");
+        FacebookGraph.addRequest(Ann, FacebookGraph.me.id, "askGiftWrenche");
         FacebookGraph.addRequest(Bob, FacebookGraph.me.id, "askGiftWrenche");
         Add<MainController>("main").gameObject.SetActive(true);
         Engine.Frame();
         Assert.True(box.panel.activeSelf);
-        Assert.Equal(new[] { "Gift from Ann", "Bob needs help", "Send a wrench to Ann", "Send a wrench to Bob" }, Rows.Select(r => r.title.text));
+        Assert.Equal(new[] { "Gift from Ann", "Ann needs help", "Bob needs help", "Send a wrench to Ann", "Send a wrench to Bob" }, Rows.Select(r => r.title.text));
         Validate(0, 1, 2);
         Assert.Equal(4, Wrenches.Shared().getWrenches());
-        Assert.Equal(new[] { "giftWrenche>" + Bob, "giftWrenche>" + Ann }, FacebookGraph.requests.Select(r => r.data + ">" + r.toId));
+        Assert.Equal(new[] { "giftWrenche>" + Ann, "giftWrenche>" + Bob }, FacebookGraph.requests.Select(r => r.data + ">" + r.toId));
         Assert.True(KeyValueStorage.shared().getDouble("sending_request_giftWrenche", 0) > Helper.getTimeStamp());
         Assert.False(box.panel.activeSelf);
         Assert.Empty(Rows);

@@ -132,6 +132,15 @@ public class ScoresJobsTests : ScoresTest
         Assert.Equal(new[] { "1. Alice 300", "2. Me 150", "3. Bob 90" }, Rows(lb));
         Assert.Equal("Me", lb.profil.name.text);
         Assert.True(lb.buttonBack.activeSelf && lb.recommendGo.activeSelf && !lb.loading.activeSelf);
+
+        // Facebook off and on again: a new token, and the same Facebook user stays one player with one score.
+        FacebookConnect.changeConnectionState(false);
+        new FacebookConnect().connectWithPermissions(m => { });
+        lb = Leaderboard();
+        lb.pType = UILeaderboard.Type.direct;
+        lb.gameObject.SetActive(true);
+        Assert.True(Engine.RunUntil(() => lb.lineRoot.childCount == 3 && lb.profil.avatarImage.mainTexture != null, 10));
+        Assert.Equal(new[] { "1. Alice 300", "2. Me 150", "3. Bob 90" }, Rows(lb));
         Assert.Empty(Engine.Exceptions);
     }
 
