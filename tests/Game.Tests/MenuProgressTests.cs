@@ -465,6 +465,12 @@ public class MenuProgressTests : PlayScene
             dev.gameObject.SetActive(true);
             Engine.Run(0.3f);
             Assert.Equal(50f.ToString("f2"), dev.GetComponent<UIFPSCounter>().fpsLabel.text);
+            Missions(Set(100));
+            progression = On<LevelProgression>("progression");
+            for (int i = 0; i < 3; i++) progression.incrementPoints();
+            dev.gameObject.AddComponent<ScreenDebug>();
+            Engine.Frame();
+            Assert.Equal(("points: 3", new Rect(10, 10, 100, 100)), (GUI.textFieldText, GUI.textFieldPosition));
             Input.PressKey("c");
             Input.PressKey("k");
             Engine.Run(0.1f);

@@ -72,6 +72,7 @@ namespace UnityEngine
             Each("Update");
             Coroutine.Resume(Coroutine.NextFrame);
             Each("LateUpdate");
+            Each("OnGUI");
             Coroutine.Resume(Coroutine.EndOfFrame);
             for (bool again = true; again; )
             {

@@ -15,7 +15,16 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static string TextField(Rect position, string text, int maxLength) { return text; }
+        // What the game last drew in a text field, for the host to read.
+        public static Rect textFieldPosition { get; private set; }
+        public static string textFieldText { get; private set; }
+
+        public static string TextField(Rect position, string text, int maxLength)
+        {
+            textFieldPosition = position;
+            textFieldText = text;
+            return text;
+        }
     }
 
     public class TextAsset : Object
