@@ -65,7 +65,8 @@ public class ScoreServer
     // -1 when the player is unknown.
     public int GetScore(string t)
     {
-        lock (players) return players.ContainsKey(user(t)) ? players[user(t)].score : -1;
+        Player p;
+        lock (players) return players.TryGetValue(user(t), out p) ? p.score : -1;
     }
 
     public void AddCoupon(string code, int coins, int wrenches)
@@ -135,7 +136,8 @@ public class ScoreServer
             using (Aes aes = Aes.Create()) {
                 aes.Key = key;
                 string token = Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(t), SHA256.HashData(key).AsSpan(0, 16)));
-                if (token.StartsWith("token-") && token.LastIndexOf('-') > 5) return "user-" + token.Substring(6, token.LastIndexOf('-') - 6);
+                int session = token.LastIndexOf('-');
+                if (token.StartsWith("token-") && session > 5) return "user-" + token.Substring(6, session - 6);
             }
         } catch (Exception) {
         }
