@@ -124,11 +124,15 @@ public class ScoresJobsTests : ScoresTest
         server.SetScore(t, "Me", 150);
         server.SetScore("alice", "Alice", 300);
         server.SetScore("bob", "Bob", 90);
-        var lb = Leaderboard();
-        lb.pType = UILeaderboard.Type.direct;
-        lb.gameObject.SetActive(true);
-
-        Assert.True(Engine.RunUntil(() => lb.lineRoot.childCount == 3 && lb.profil.avatarImage.mainTexture != null, 10));
+        UILeaderboard Open()
+        {
+            var board = Leaderboard();
+            board.pType = UILeaderboard.Type.direct;
+            board.gameObject.SetActive(true);
+            Assert.True(Engine.RunUntil(() => board.lineRoot.childCount == 3 && board.profil.avatarImage.mainTexture != null, 10));
+            return board;
+        }
+        var lb = Open();
         Assert.Equal(new[] { "1. Alice 300", "2. Me 150", "3. Bob 90" }, Rows(lb));
         Assert.Equal("Me", lb.profil.name.text);
         Assert.True(lb.buttonBack.activeSelf && lb.recommendGo.activeSelf && !lb.loading.activeSelf);
@@ -136,11 +140,7 @@ public class ScoresJobsTests : ScoresTest
         // Facebook off and on again: a new token, and the same Facebook user stays one player with one score.
         FacebookConnect.changeConnectionState(false);
         new FacebookConnect().connectWithPermissions(m => { });
-        lb = Leaderboard();
-        lb.pType = UILeaderboard.Type.direct;
-        lb.gameObject.SetActive(true);
-        Assert.True(Engine.RunUntil(() => lb.lineRoot.childCount == 3 && lb.profil.avatarImage.mainTexture != null, 10));
-        Assert.Equal(new[] { "1. Alice 300", "2. Me 150", "3. Bob 90" }, Rows(lb));
+        Assert.Equal(new[] { "1. Alice 300", "2. Me 150", "3. Bob 90" }, Rows(Open()));
         Assert.Empty(Engine.Exceptions);
     }
 
