@@ -50,7 +50,7 @@ public class EnemiseLevel {
 	public void up() {
 		
 		// At the cap no increase happens and levelUp is not raised.
-		if (level + 1 <= levelMax) {
+		if (level < levelMax) {
 			int rHeroLevel =HeroLevel.shared().getLevel();
 			// Below hero level it catches up faster by getInc, clamped to hero level; at or above
 			// it, it moves by 1.

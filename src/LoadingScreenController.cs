@@ -65,8 +65,14 @@ public class LoadingScreenController : MonoBehaviour {
       background.fillAmount -= delta * (1 / duration);
     }
     
-    // Keeps the panel up until the logo tween ends, because the wipe is shorter than the tween.
-    yield return new WaitForSeconds(logoScale.duration);
+    // Keeps the panel up until the logo tween ends, because the wipe is shorter than the tween;
+    // real time again, so it ends while Time.timeScale is 0.
+    float tweenDelay = logoScale.duration;
+    while(tweenDelay>0) {
+      float lastTime = Time.realtimeSinceStartup;
+      yield return new WaitForEndOfFrame();
+      tweenDelay -= Time.realtimeSinceStartup - lastTime;
+    }
     
     panel.gameObject.SetActive(false);
   }

@@ -42,15 +42,16 @@ public class PopingSteps : MonoBehaviour {
             StartCoroutine(this.run());
         } else {
             StopAllCoroutines();
+            // The stopped spawning coroutines never reach their decrement.
+            numberOfCoroutine = 0;
         }
     }
 
-    public void pop(Vector3 pos) {
+    public void pop(Vector3 pos, int cTry = 0) {
         GameObject go;
-        if(!this.pr.manualRun(out go, pos)){
-            // Calls itself again right away until a spawn succeeds; a pool with no free object
-            // never ends it.
-            this.pop(pos);
+        if(!this.pr.manualRun(out go, pos) && cTry < 3){
+            // Calls itself again right away, up to four attempts as applyInterval makes.
+            this.pop(pos, cTry + 1);
         }
     }
 	
@@ -129,8 +130,7 @@ public class PopingSteps : MonoBehaviour {
 
     IEnumerator popingEnemise(float startDelay, float scoutTime, int spotId, int numberOfEnemises, DieRefCount refCount )
     {
-        // Counter is raised at entry and lowered at exit, but StopAllCoroutines skips the
-        // decrement.
+        // Counter is raised at entry and lowered at exit; popingActive(false) clears it.
         numberOfCoroutine++;
         
         if(startDelay > 0)

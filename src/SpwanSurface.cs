@@ -82,9 +82,9 @@ public class SpwanSurface : MonoBehaviour
     {
         int index = UnityEngine.Random.Range(0, this.trianglesCount);
         Matrix4x4 localToWorldMatrix = this.tr.localToWorldMatrix;
-        Vector3 vector = localToWorldMatrix * this.vertices[this.triangles[index * 3]];
-        Vector3 vector2 = localToWorldMatrix * this.vertices[this.triangles[index * 3 + 1]];
-        Vector3 vector3 = localToWorldMatrix * this.vertices[this.triangles[index * 3 + 2]];
+        Vector3 vector = localToWorldMatrix.MultiplyPoint3x4(this.vertices[this.triangles[index * 3]]);
+        Vector3 vector2 = localToWorldMatrix.MultiplyPoint3x4(this.vertices[this.triangles[index * 3 + 1]]);
+        Vector3 vector3 = localToWorldMatrix.MultiplyPoint3x4(this.vertices[this.triangles[index * 3 + 2]]);
         float num = UnityEngine.Random.Range(0f, 1f);
         float num2 = UnityEngine.Random.Range(0f, 1f);
         if (num + num2 >= 1f)

@@ -113,6 +113,33 @@ public class PlayRoundTests : GameTest
   }
 
   [Fact]
+  public void WavesGoOnAfterAStopAndAPopIntoAFullPoolGivesUp()
+  {
+    PopingSteps ps = null;
+    World(s =>
+    {
+      var g = SpwanSurface.shared(); g.popingSports = Enumerable.Repeat(g.popingSports[0], 8).ToArray();
+      ps = s.AddComponent<PopingSteps>(); ps.interval = new PopingInterval(); ps.scoutPool = Enemies(6, e => e.name = "scout");
+      var no = BE(0, 0); ps.burst = new PopingBurst { elements = BE(8, 8), groups = BE(8, 8), corner = no, groupsPause = no, pause = no, maxWaiting = no };
+    });
+    Engine.Run(2);
+    ps.popingActive(false); ps.popingActive(true);
+    Engine.Run(11.5f);
+    Assert.Equal((3, 2), (Count("scout"), Level));
+    for (int i = 0; i < 9; i++) ps.pop(V(0, 20));
+    Assert.Equal(8, Count("enemy"));
+  }
+
+  [Fact]
+  public void ARandomPointLiesOnTheSurfaceWhereItWasPlaced()
+  {
+    var s = Add<SpwanSurface>("ground"); s.mesh = new Mesh { vertices = new[] { V(0, 0), V(1, 0), V(0, 1) }, triangles = new[] { 0, 1, 2 } };
+    s.transform.position = V(50, 50); Up(s);
+    var p = s.getRandomPoint(Vector3.zero, 100);
+    Assert.True(p.x >= 50 && p.z >= 50 && p.x + p.z <= 101, p.ToString());
+  }
+
+  [Fact]
   public void P13_EnemyStatsFollowTheEnemyLevelHeroGunItsUpgrade()
   {
     World();
@@ -365,7 +392,7 @@ public class PlayRoundTests : GameTest
     Engine.Run(.1f);
     Assert.Equal((1, 1, 0f, 1), (builds, Application.loadedLevel, Time.timeScale, Level));
     Engine.Run(4.5f);
-    Assert.Equal((2, 0f, true), (builds, cover.background.fillAmount, On(cover)));
+    Assert.Equal((2, 0f, false), (builds, cover.background.fillAmount, On(cover)));
     Money.Shared().addMoney(5);
     Engine.SendApplicationPause(true);
     Assert.Equal(5, PlayerPrefs.GetInt("money_fortune"));
@@ -431,6 +458,7 @@ public class PlayRoundTests : GameTest
     Assert.Equal((25, 8), (Level, ups));
     level.down(2);
     Assert.Equal(21, Level);
+    Assert.Equal(new[] { 22, 23, 24, 25 }, Enumerable.Range(0, 4).Select(i => { level.up(); return Level; }).ToArray());
     level.down(20);
     Assert.Equal(1, Level);
   }
