@@ -19,7 +19,7 @@ public class ParticlePool : PoolComponent<ParticleDuration>
 
     public static ParticlePoolType getRandomBloodType()
     {
-        int num = UnityEngine.Random.Range(0, 2);
+        int num = UnityEngine.Random.Range(0, 3);
         if (num == 0)
         {
             return ParticlePoolType.blood;

@@ -20,9 +20,9 @@ public class StartGame : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		// Nothing stops this at zero, so the clip size keeps shrinking below zero.
-		panelVec4.z -=Time.deltaTime*frameScale;
-		panelVec4.w -=Time.deltaTime*frameScale;
+		// The clip size shrinks down to zero and stops there.
+		panelVec4.z = Mathf.Max(0, panelVec4.z - Time.deltaTime*frameScale);
+		panelVec4.w = Mathf.Max(0, panelVec4.w - Time.deltaTime*frameScale);
 		 
 		panel.clipRange = panelVec4;
 	}
