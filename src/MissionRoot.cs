@@ -143,10 +143,10 @@ public class MissionRoot : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Saves when the application resumes, not when it pauses.
+	/// Saves when the application pauses, as it may be killed while paused.
 	/// </summary>
 	private void OnApplicationPause(bool pause){
-		if (!pause){
+		if (pause){
 			saveAll();
 		}
 	}
@@ -454,9 +454,7 @@ public class MissionRoot : MonoBehaviour {
                 completedPercent = (float)candidate / (float)param.targetGoal;
             }
             if (completedPercent > 1) completedPercent = 1;
-			// Requires strictly greater than the target, so exactly meeting it completes without
-			// saving; forceComplete adds 1 for this reason.
-			if (param.targetGoal<candidate && old<1 && neetToSave){
+			if (param.targetGoal<=candidate && old<1 && neetToSave){
 				save ();
 			}
 			// Unlike counters, comparisons notify only at the moment of completion.
@@ -473,7 +471,7 @@ public class MissionRoot : MonoBehaviour {
 
         public override void save()
         {
-			if (param.targetGoal < candidate){
+			if (param.targetGoal <= candidate){
 				KeyValueStorage.shared ().setInt (getKey (), candidate).save ();
 			}
         }

@@ -94,8 +94,7 @@ public class PlayerLevel
     public static void setWeapon(WeaponType wt, int level)
     {
         stateWeaponLevel = StateOfWeaponLevel.unknow;
-        // Needs wtCache to exist already: it is only made by a getWeapon call, and writing before
-        // that throws.
+        getWeapontCacheValue(wt);
         wtCache[(int)wt] = level;
         kvs.setInt(Enum.GetName(typeof(WeaponType), wt), level).save();
 

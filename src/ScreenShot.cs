@@ -25,10 +25,10 @@ public class ScreenShot : MonoBehaviour {
         yield return new WaitForEndOfFrame();
 
         // create a texture to pass to encoding
-        Texture2D texture = new Texture2D(Screen.width * 4, Screen.height * 4, TextureFormat.RGB24, false);
+        Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 
         // put buffer into texture
-        texture.ReadPixels(new Rect(0, 0, Screen.width * 4, Screen.height * 4), 0, 0);
+        texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         texture.Apply();
 
         // wait for frame to finish

@@ -171,7 +171,7 @@ public class TutoController : MonoBehaviour
     #region Step.protectTower
     /// <summary>
     /// Three enemies are spawned and the step ends after three deaths. The field is counted down as
-    /// enemies die, so spawning stops early if they die quickly.
+    /// enemies die.
     /// </summary>
     int runProtectTowerDieCount = 3;
     void runProtectTower()
@@ -194,7 +194,7 @@ public class TutoController : MonoBehaviour
 
         int i = 0;
 
-        while (i < runProtectTowerDieCount)
+        while (i < 3)
         {
             yield return new WaitForSeconds(1);
             // Spawns at a random x in -5 to 5, 20 units ahead.

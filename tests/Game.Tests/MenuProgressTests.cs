@@ -306,7 +306,11 @@ public class MenuProgressTests : PlayScene
         Assert.Same(trigger.transform, light.transform.parent);
         Assert.True(light.render.activeSelf);
 
-        for (int i = 0; i < 3; i++) ELEnemise.onEnemiseDie();
+        // The first enemy dies before the others spawn: all three still come, and their deaths end the step.
+        Engine.Run(1);
+        Object.FindObjectsOfType<ELEnemise>().Single().die(WeaponType.gun);
+        Engine.Run(2.1f);
+        foreach (var e in Object.FindObjectsOfType<ELEnemise>()) e.die(WeaponType.gun);
         Assert.Equal(Localization.instance.Get("tutoUnlockWeapon"), v.message.text);
         Assert.False(light.render.activeSelf);
         Assert.True(shop.enabled && shop.gameObject.activeInHierarchy);
@@ -474,7 +478,7 @@ public class MenuProgressTests : PlayScene
             Input.PressKey("c");
             Input.PressKey("k");
             Engine.Run(0.1f);
-            Assert.Equal((521 * 4, 212 * 4), PngSize(Path.Combine(dir, "testscreen-0.png")));
+            Assert.Equal((521, 212), PngSize(Path.Combine(dir, "testscreen-0.png")));
             var shot = shots.GetFiles("*.png").Single(f => !before.Contains(f.Name));
             Assert.Equal((521 * 2, 212 * 2), PngSize(shot.FullName));
             shot.Delete();
@@ -520,19 +524,28 @@ public class MenuProgressTests : PlayScene
         root.inc(MissionItem.collectionCoinsInOneGame, 2);
         up.compare(2);
         Assert.Equal(2, changes);
-        Engine.SendApplicationPause(false);
+        Engine.SendApplicationPause(true);
         Assert.Equal((2, -1, -1), (Saved("collectCoins"), Saved("collectionCoinsInOneGame"), Saved("upgradeLevel")));
         root.reset();
         Assert.Equal((0.5f, 0f, 0f), (total.completedPercent, once.completedPercent, up.completedPercent));
 
         once.inc(4);
-        up.forceComplete();
+        up.compare(3);
         Assert.Equal(4, changes);
         root.reset();
         Assert.True(once.isCompleted() && up.isCompleted());
-        Assert.Equal((4, 4), (Saved("collectionCoinsInOneGame"), Saved("upgradeLevel")));
+        Assert.Equal((4, 3), (Saved("collectionCoinsInOneGame"), Saved("upgradeLevel")));
         once.inc(1);
         Assert.Equal((4, 4), (Saved("collectionCoinsInOneGame"), changes));
         Assert.Equal(1, HeroLevel.shared().getLevel());
+    }
+
+    [Fact]
+    public void MenuProgressAWeaponLevelSetBeforeAnyReadIsKeptStoredAndAnnounced()
+    {
+        var heard = -1;
+        PlayerLevel.evOnUpgrade += (level, type) => heard = level;
+        PlayerLevel.setWeapon(WeaponType.gun, 2);
+        Assert.Equal((2, 2, 2), (PlayerLevel.getWeapon(WeaponType.gun), KeyValueStorage.shared().getInt("gun"), heard));
     }
 }
