@@ -44,7 +44,7 @@ public class AkTweenScale : MonoBehaviour
         }
         if (this.isInMotion)
         {
-            if (this.tr.localScale.x < this.vEndScale.x)
+            if ((this.tr.localScale.x - this.vEndScale.x) * this.vScaleInc.x >= 0)
             {
                 this.tr.localScale = this.vEndScale;
                 this.isInMotion = false;

@@ -21,6 +21,8 @@ public class UIFPSCounter : MonoBehaviour
     /// </summary>
     void Update()
     {
+        // No frame time while the time scale is 0; the label keeps its last value.
+        if (Time.deltaTime == 0) return;
         timeleft -= Time.deltaTime;
         accum += Time.timeScale / Time.deltaTime;
         ++frames;

@@ -68,6 +68,8 @@ public class UITopNotifier : MonoBehaviour
 
     public void notify (MissionRoot.ItemBase item, float duration = 6f)
     {
+        // A banner still on screen is replaced: its hide and badge coroutines stop.
+        StopAllCoroutines ();
         // The completed badge is hidden first so a banner reused for another mission does not show
         // a stale badge.
         completed.SetActive (false);
