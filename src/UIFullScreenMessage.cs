@@ -53,6 +53,7 @@ public class UIFullScreenMessage : MonoBehaviour {
     /// </summary>
     public void setMessage(string message)
     {
+        messageLabel.gameObject.SetActive(true);
         messageLabel.text = message;
         button.SetActive(false);
         setActive(true);

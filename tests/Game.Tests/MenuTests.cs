@@ -232,6 +232,9 @@ public class MenuTests : MenuTest
         Back();
         Assert.True(Panel(NavigationPage.main).activeSelf);
         Assert.False(f.switcher.GetComponent<Camera>().enabled);
+        f.setButton("Skip");
+        f.setMessage("Wait");
+        Assert.True(f.messageLabel.gameObject.activeSelf);
 
         var loading = Add<LoadingModal>("loading");
         loading.modal = Go("spinner", loading.gameObject, false);
