@@ -14,6 +14,7 @@ public class UIInappProductList : MonoBehaviour
 
   public GameObject loader;
 
+  bool isBuilt = false;
 
   //Event
 
@@ -23,7 +24,7 @@ public class UIInappProductList : MonoBehaviour
     AkInApp.shared ()
       .loadProducts (delegate(bool isLoaded) {
       var details = gameObject.transform;
-      for (int i = 0; i < unityids.Length; i++) {
+      for (int i = 0; !isBuilt && i < unityids.Length; i++) {
         GameObject uiProduct = GameObject.Instantiate (source, Vector3.zero, Quaternion.identity) as GameObject;
         UIInapProduct productScript = uiProduct.GetComponent<UIInapProduct> ();
         productScript.unityId = unityids [i];
@@ -38,6 +39,7 @@ public class UIInappProductList : MonoBehaviour
           }
         }
       }
+      isBuilt = true;
       // The grid only lays out children present at this call, so it must run after every entry is
       // parented.
       var scrool = gameObject.GetComponent<UIGrid> ();

@@ -129,6 +129,11 @@ public class BillingJobsTests : BillingScene
         Assert.True(Money.Shared().haveBoughtFortune);
         Assert.Null(Shown);
         var row = Row("wrenches.pack.1");
+        var list = row.transform.parent.gameObject;
+        list.SetActive(false);
+        list.SetActive(true);
+        Engine.Frame();
+        Assert.Equal(1, list.transform.childCount);
         Assert.Equal("A box of 5 wrenches", row.description.text);
         Assert.Equal("$0.99", row.buy.text);
         row.gameObject.SendMessage("unlock");
