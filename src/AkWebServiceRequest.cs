@@ -133,7 +133,7 @@ public class AkWebServiceRequest : P31RestKit
             if (FacebookCombo.isSessionValid()) {
                 string aesToken = SimplerAES.fasteCrypte(FacebookCombo.getAccessToken());
                 shared().request("leaderboard/", HTTPVerb.POST, new Dictionary<string, object>() { {"t", aesToken} }, delegate(string error, object result) {
-                    if (result != null) {
+                    if (result != null && !(isTokenValide(result) && (result as Dictionary<string, object>).ContainsKey("errorId"))) {
 
 
                         if (isTokenValide(result)) {
@@ -200,7 +200,7 @@ public class AkWebServiceRequest : P31RestKit
             string tokenFB = SimplerAES.fasteCrypte(FacebookCombo.getAccessToken());
 
             shared().request("leaderboard/me/", HTTPVerb.POST, new Dictionary<string, object>() { {"t", tokenFB} }, delegate(string strMessage, object objResult) {
-                if (objResult != null && isTokenValide(objResult)) {
+                if (objResult != null && !(objResult as Dictionary<string, object>).ContainsKey("errorId")) {
                     AkUser akScore = dicoToAkScore(objResult as Dictionary<string, object>);
 
                     if (akScore != null) {

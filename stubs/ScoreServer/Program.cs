@@ -25,6 +25,7 @@ public class ScoreServer
         { "WELCOME", new[] { 500, 0 } }, { "WRENCHES", new[] { 0, 5 } }, { "BONUS", new[] { 1000, 3 } }
     };
     readonly HashSet<string> expired = new HashSet<string>();
+    int failWith;
     HttpListener listener;
 
     public int Port { get; private set; }
@@ -78,6 +79,12 @@ public class ScoreServer
     public void ExpireToken(string t)
     {
         lock (players) expired.Add(t);
+    }
+
+    // The service fails on its side (1 = unknown error): its leaderboard calls answer this errorId until Fail(0).
+    public void Fail(int errorId)
+    {
+        lock (players) failWith = errorId;
     }
 
     static HttpListener listen(params string[] prefixes)
@@ -180,6 +187,7 @@ public class ScoreServer
                 return json(new Dictionary<string, object> { { "coins", reward[0] }, { "wrenches", reward[1] } });
             }
             if (path != "leaderboard" && path != "leaderboard/me" && path != "leaderboard/new-score") return null;
+            if (failWith != 0) return error(failWith);
             if (string.IsNullOrEmpty(t) || expired.Contains(t)) return error(9);
             Player me = player(t);
             if (path == "leaderboard") {

@@ -255,7 +255,7 @@ public class ScoresJobsTests : ScoresTest
 public class ScoresErrorTests : ScoresTest
 {
     [Fact]
-    public void ExpiredTokenEndsTheSessionAndAnUnreachableServerShowsTheStoredCopy()
+    public void ExpiredTokenEndsTheSessionAndAFailingOrUnreachableServerShowsTheStoredCopy()
     {
         foreach (Action<Action> call in new Action<Action>[] {
             done => AkWebServiceRequest.getMyScore(u => done()), done => AkWebServiceRequest.getScores(u => done()) })
@@ -275,13 +275,17 @@ public class ScoresErrorTests : ScoresTest
         var online = Leaderboard();
         online.gameObject.SetActive(true);
         Assert.True(Engine.RunUntil(() => online.lineRoot.childCount == 2, 10));
-        server.Stop();
-        ObjectCache.shared().clear();
-        var offline = Leaderboard();
-        offline.gameObject.SetActive(true);
-        Assert.True(Engine.RunUntil(() => offline.lineRoot.childCount == 2, 10));
-        Assert.Equal(new[] { "1. Alice 300", "2. Me 150" }, Rows(offline));
-        Assert.Equal("Me", offline.profil.name.text);
-        Assert.Empty(Engine.Exceptions);
+        // The server answers an error of its own (not the token's), then cannot be reached at all.
+        foreach (bool reachable in new[] { true, false })
+        {
+            if (reachable) server.Fail(1); else server.Stop();
+            ObjectCache.shared().clear();
+            var offline = Leaderboard();
+            offline.gameObject.SetActive(true);
+            Assert.True(Engine.RunUntil(() => offline.lineRoot.childCount == 2, 10));
+            Assert.Equal(new[] { "1. Alice 300", "2. Me 150" }, Rows(offline));
+            Assert.Equal("Me", offline.profil.name.text);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
