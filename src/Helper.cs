@@ -87,6 +87,7 @@ public class Helper : MonoBehaviour
     public static bool isTablet()
     {
         float dpi = Screen.dpi;
+        if (dpi == 0) return false;
         float width = (Screen.width / dpi);
         float height = (Screen.height / dpi);
         double screenDiagonal = (double)Mathf.Sqrt(Mathf.Pow(width, 2) + Mathf.Pow(height, 2));
@@ -205,8 +206,7 @@ public class Helper : MonoBehaviour
     public static IEnumerator startAnimationLabel(UILabel label, double start, double end, float duration)
     {
         float inc = ((float)end - (float)start) / duration;
-        // The count starts at 0 and not at start, so a nonzero start only changes the rate.
-        double score = 0;
+        double score = start;
         float lastTime = 0;
         float delta = 0;
         do
@@ -264,12 +264,12 @@ public class Helper : MonoBehaviour
         }
     }
 
+    static System.Random prng = new System.Random();
     /// <summary>
     /// Fisher-Yates shuffle done in place; the same array is returned.
     /// </summary>
     public static T[] shuffleArray<T>(T[] array)
     {
-        System.Random prng = new System.Random();
         int length = array.Length;
         while (length > 1)
         {
