@@ -483,18 +483,6 @@ public class TutoController : MonoBehaviour
         NavigationList.onPanelOpen -= globalPanelChange;
     }
 
-    void OnDestroy()
-    {
-        // Releases the running step's handlers on static events, which outlive this object.
-        ELEnemise.onEnemiseDie -= runProtectTowerDie;
-        ELEnemise.onEnemiseDie -= runExploreShipEvWeaponTakeEmpty;
-        NavigationList.onPanelOpen -= runUnlockOtherWeaponOpenPanel;
-        PlayerLevel.evOnUpgrade -= runUnlockOtherWeaponOnUpgrade;
-        TutoTriggerEvents.evTriggerExit -= runMoveStickEventTriggerExit;
-        TutoTriggerEvents.evTriggerEnter -= runExploreShipEvEnter;
-        DropBoxCore.shared().evHaveWeapon -= runExploreShipEvWeaponTake;
-    }
-
     #region tuto speed trigger
     void onSpeedTriggerUnlock(int level, WeaponType wt)
     {
