@@ -31,6 +31,12 @@ public class SlideEvent : MonoBehaviour {
 		Gesture.onMove += move;
 	}
 
+	void OnDestroy () {
+		Gesture.onBegan -= began;
+		Gesture.onEnded -= end;
+		Gesture.onMove -= move;
+	}
+
 	private void began( GestureTouch g ){
 		mRay = mUICam.ScreenPointToRay(g.pos);
 		// Touches that hit anything in the mIgnore mask, such as UI, do not start a swipe.

@@ -35,10 +35,14 @@ public class VPadSticky : MonoBehaviour {
 
 	public VPadType padType;
 
-	void Start()
+	void Awake()
 	{
 		mBackScaleSize = back.localScale;
 		mFrontScaleSize = front.localScale;
+	}
+
+	void Start()
+	{
 		calculatePixelSize();
 		moveStartPosition();
 		setPadType(padType, true);
@@ -144,9 +148,7 @@ public class VPadSticky : MonoBehaviour {
 			case VPadType.button:
 				moveStartPosition();
 				back.gameObject.SetActive(true);
-				// Scales the current scale, not the stored original, so repeated switches to
-				// button mode keep growing the front sprite.
-				front.localScale = front.localScale*1.5f;
+				front.localScale = mFrontScaleSize*1.5f;
 				break;
 			case VPadType.stick:
 				back.gameObject.SetActive(false);

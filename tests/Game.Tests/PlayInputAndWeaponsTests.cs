@@ -111,6 +111,32 @@ public class PlayInputTests : PlayScene
         Release(100, 100);
         Assert.False(pressed);
     }
+
+    [Fact]
+    public void APadKeepsItsFrontScaleThroughEnablesAndADestroyedSlideHearsNoMoreSwipes()
+    {
+        VPadSticky pad = Pad("pad", 0);
+        Engine.Frame();
+        Assert.Equal(Vector3.one, pad.front.localScale);
+        pad.setPadType(VPadType.button);
+        pad.gameObject.SetActive(false);
+        pad.gameObject.SetActive(true);
+        Assert.Equal(Vector3.one * 1.5f, pad.front.localScale);
+
+        SlideEvent slide = Add<SlideEvent>("slide");
+        slide.mUICam = new GameObject("camera").AddComponent<Camera>();
+        int swipes = 0;
+        slide.setHandler((a, b) => swipes++);
+        On(slide);
+        Engine.Frame();
+        Hold(100, 100, 300, 100);
+        Release(300, 100);
+        Object.Destroy(slide.gameObject);
+        Engine.Frame();
+        Hold(100, 100, 300, 100);
+        Release(300, 100);
+        Assert.Equal(1, swipes);
+    }
 }
 
 public class PlayWeaponTests : PlayScene
