@@ -92,10 +92,8 @@ public class BulletItem : MonoBehaviour
     {
         if (withContactInfo)
         {
-            // Steps by the fixed timestep on every rendered frame, so the bullet's speed and its
-            // countdown follow the frame rate, not real seconds.
-            tr.position += dir * speed * Time.fixedDeltaTime;
-            impactTime -= Time.fixedDeltaTime;
+            tr.position += dir * speed * Time.deltaTime;
+            impactTime -= Time.deltaTime;
             if (impactTime < 0)
             {
                 OnBulletCollision(colliderInfo);

@@ -22,7 +22,9 @@ public onDataChange change;
 public onWeaponSwitch weaponSwitch;
 
 public void update() {
-  change();
+  if (change != null) {
+    change();
+  }
 }
 
 /// <summary>

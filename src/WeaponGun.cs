@@ -99,6 +99,7 @@ public class WeaponGun : WeaponsBase
 
 	void OnDisable(){
 		loopEnd();
+		resetCoroutine();
 	}
 	
 	void OnEnable(){

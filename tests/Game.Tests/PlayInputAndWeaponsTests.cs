@@ -169,6 +169,39 @@ public class PlayWeaponTests : PlayScene
     }
 
     [Fact]
+    public void ABulletSentAtAKnownHitTravelsAndHitsInSecondsWhateverThePhysicsStep()
+    {
+        World();
+        Healt target = Enemy(new Vector3(0, 1.1f, 10)).GetComponent<Healt>();
+        Time.fixedDeltaTime = 0.01f;
+        BulletItem b = pellets.getFree();
+        b.go.SetActive(true);
+        b.tr.position = new Vector3(0, 1.1f, 0);
+        b.eb.apply = EventBulletApply.enemise;
+        b.launchWithContactInfo(Vector3.forward, 20, new Vector3(0, 1.1f, 9.5f), target.GetComponent<Collider>());
+        Engine.Run(0.2f);
+        Assert.Equal(4, b.tr.position.z, 3);
+        Engine.Run(0.4f);
+        Assert.Equal(9, target.life);
+    }
+
+    [Fact]
+    public void AGunStoppedMidVolleyByDeactivatingTheHeroFiresAgainOnceBackAndADataRefreshNeedsNoListener()
+    {
+        DataRefresh.shared().update();
+        World();
+        CTHero hero = Hero(new Vector3(0, 1.1f, 0));
+        Healt target = Enemy(new Vector3(0, 1.1f, 10), 100).GetComponent<Healt>();
+        Hold(700, 300, 700, 400);
+        Engine.Run(0.5f);
+        hero.gameObject.SetActive(false);
+        hero.gameObject.SetActive(true);
+        float life = target.life;
+        Engine.Run(1);
+        Assert.True(target.life < life, "life " + target.life);
+    }
+
+    [Fact]
     public void BonusesTakenWhileTheyRunExtendThemInsteadOfRestarting()
     {
         World();
