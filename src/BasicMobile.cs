@@ -56,7 +56,7 @@ public class BasicMobile : MonoBehaviour
 	
 	public Vector3 getTargetDir ()
 	{
-		return -target;
+		return dir;
 	}
 	
 	void FixedUpdate ()

@@ -96,6 +96,7 @@ public class VPad : MonoBehaviour {
 	
 	public void onButtonUp(GestureTouch gt){
 		if(mTouchId == gt.fid){
+			mTouchId = -1;
 			button(false);
 		}
 	}

@@ -125,6 +125,7 @@ public class WeaponGroup : MonoBehaviour
 		if (weaponBox.amount <= 0) {
 			this.swtichBox (null);
 			this.currentWeapon = this.defaultWeapons;
+			this.currentType = this.defaultWeaponType;
 			this.currentWeapon.showWeapon ();
 			firePad.setPadType( currentWeapon.padType, false);
 		}
@@ -161,6 +162,7 @@ public class WeaponGroup : MonoBehaviour
 		if (this.weaponBox != null) {
 			this.swtichBox (null);
 			this.currentWeapon = this.defaultWeapons;
+			this.currentType = this.defaultWeaponType;
 			this.currentWeapon.showWeapon ();
 			firePad.setPadType( currentWeapon.padType, false);
 		}
