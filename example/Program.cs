@@ -262,7 +262,7 @@ public static class Program
         GameObject waves = Go("Waves", level);
         Pool robots = Add<Pool>(Go("RobotPool", waves), p => { p.source = robot; p.copy = 12; });
         Add<CoinsPool>(Go("CoinPool", waves), p => { p.source = coin; p.copy = 40; });
-        foreach (ParticlePoolType t in new[] { ParticlePoolType.blood, ParticlePoolType.bloodHeavy, ParticlePoolType.bulletimpact,
+        foreach (ParticlePoolType t in new[] { ParticlePoolType.blood, ParticlePoolType.bloodHeavy, ParticlePoolType.bloodSimple, ParticlePoolType.bulletimpact,
             ParticlePoolType.deadGhost, ParticlePoolType.explosion, ParticlePoolType.particleSmokePuff })
             Add<ParticlePool>(Go("EffectPool " + t, waves), p => { p.type = t; p.source = fx; p.copy = 4; });
         Add<PopingRoot>(waves, r => { r.height = 1.1f; r.cicleLevel = 1; r.items = new[] { new PopingItemGroup { name = "robots",
